@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Windows.Forms;
 using Utility;
 
 namespace GameDemo

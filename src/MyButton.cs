@@ -2,7 +2,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -102,6 +101,11 @@ namespace GameDemo
             {
                 return bHide;
             }
+        }
+
+        public MyButton(Texture2D release_texture)
+            : this(release_texture, null)
+        {
         }
 
         public MyButton(Texture2D release_texture, Texture2D press_texture)

@@ -18,8 +18,8 @@ namespace GameDemo
 
         public int[] CardNum = new int[9];
 
-        public ArrayList buildCardList;
-        public ArrayList actionCardList;
+        public ArrayList buildCardList = new ArrayList();
+        public ArrayList actionCardList = new ArrayList();
 
         private Texture2D texture;
 

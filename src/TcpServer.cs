@@ -4,7 +4,6 @@ using System.IO;
 using System.Net.Sockets;
 using System.Net;
 using System.Threading;
-using System.Windows.Forms;
 using Utility;
 
 namespace GameDemo
