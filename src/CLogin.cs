@@ -118,6 +118,7 @@ namespace GameDemo
 			helpBtn.OnClick += new EventHandler(helpBtnClick);
 			OKBtn.OnClick += new EventHandler(OKButtonClick);
 			returnBtn.OnClick += new EventHandler(returnButtonClick);
+			exitBtn.OnClick += new EventHandler(exitButtonClick);
 		}
 		public void Update(GameTime gameTime)
 		{
@@ -251,7 +252,11 @@ namespace GameDemo
 		}
 		void exitButtonClick(object obj, EventArgs e)
 		{
-			 
+			// Closing the socket ends the thread that waits for the ready message; Game1 closes a
+			// hosted server when it unloads.
+			if (GlobalInfo.client != null)
+				GlobalInfo.client.stopSocket();
+			Game1.isExited = true;
 		}
 		void settingBtnClick(object obj, EventArgs e)
 		{

@@ -17,6 +17,10 @@ namespace GameDemo
         /// reference to Game1.
         /// </summary>
         public static bool isLogined = false;
+        /// <summary>
+        /// Static for the same reason: the menu's exit button ends the game through it.
+        /// </summary>
+        public static bool isExited = false;
 
 		GraphicsDeviceManager graphics;
 		SpriteBatch spriteBatch;
@@ -51,6 +55,7 @@ namespace GameDemo
 		{
 			spriteBatch = new SpriteBatch(GraphicsDevice);
 			Game1.isLogined = false;
+			Game1.isExited = false;
 			// GlobalInfo must be initialised before MainGame and CLogin, which read its shared
 			// content, mouse and player list.
 			GlobalInfo.init(Services);
@@ -77,6 +82,8 @@ namespace GameDemo
 
 			if (GamePad.GetState(PlayerIndex.One).Buttons.Back ==
 					ButtonState.Pressed)
+				this.Exit();
+			if (isExited)
 				this.Exit();
 
 			GlobalInfo.mouse.Update(gameTime);

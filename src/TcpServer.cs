@@ -85,7 +85,9 @@ namespace GameDemo
         //定时向网段里的所有用户发送自己的ip地址，长度为四位的整形变量其值为1234
         public void udplisten()
         {
-            IPEndPoint ip = new IPEndPoint(IPAddress.Parse("203.0.113.255"), 1234);
+            // GAMEDEMO_BROADCAST_ADDRESS names where the advertisement goes (127.0.0.1 on one machine).
+            string address = Environment.GetEnvironmentVariable("GAMEDEMO_BROADCAST_ADDRESS");
+            IPEndPoint ip = new IPEndPoint(IPAddress.Parse(address ?? "203.0.113.255"), 1234);
             UdpClient uc = new UdpClient();
             byte[] buffer = ByteUtil.int32Tobytes(1234);
             while (!bclose)

@@ -56,6 +56,27 @@ namespace GameDemo.Tests
         }
 
         [Fact]
+        public void ExitEndsTheGameWhileHosting()
+        {
+            Environment.SetEnvironmentVariable("GAMEDEMO_BROADCAST_ADDRESS", "127.0.0.1");
+            TcpServer.instance = null;
+            using (Game1 game = new Game1())
+            {
+                bool exiting = false;
+                game.Exiting += delegate { exiting = true; };
+                game.RunOneFrame();
+                GlobalInfo.bCreatePlayer = true;
+                object login = Field(game, "login");
+                Click(login, "newServerBtn");
+                Assert.NotNull(GlobalInfo.client);
+                Click(login, "exitBtn");
+                game.RunOneFrame();
+                Assert.True(exiting);
+            }
+            Assert.Throws<InvalidOperationException>(() => GlobalInfo.server.listener.Pending());
+        }
+
+        [Fact]
         public void TypedNameIsEditedAndStoredOnEnter()
         {
             using (Game1 game = new Game1())
