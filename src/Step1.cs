@@ -318,9 +318,9 @@ namespace GameDemo
 					((MyButton)obj).Release_Texture = texture_cancel;
 					tradeStatusList[nButton - 1] = TradeStatus.WaitForTrade;
 				}
-				// Confirmation is sent with our own positive id so the receiver can tell it apart
-				// from an offer update.
-				SendTradeInfo(trade.nID);
+				// Confirmation is sent with the opponent's positive id, addressed to that player; the
+				// payload carries our own id so the receiver knows who confirmed.
+				SendTradeInfo(((TradeInfo)tradeInfoList[nButton]).nID);
 			}
 			else
 			{
@@ -527,6 +527,7 @@ namespace GameDemo
 						// Decodes into a scratch object first so an invalid offer leaves the
 						// stored opponent offer untouched.
 						TradeInfo received = new TradeInfo();
+						received.nCard = new int[nCardType * 2];
 						received.SetBytes(rbuffer, nTail);
 						if (!IsValidTradeInfo(received)) break;
 						((TradeInfo)tradeInfoList[i]).SetBytes(rbuffer, nTail);
@@ -541,6 +542,7 @@ namespace GameDemo
 				if (nType == ((TradeInfo)tradeInfoList[0]).nID)
 				{
 					TradeInfo tmp = new TradeInfo();
+					tmp.nCard = new int[nCardType * 2];
 					tmp.SetBytes(rbuffer, nTail);
 					
 					for (int i = 1; i < GlobalInfo.nPlayer; i++)
