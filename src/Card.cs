@@ -8,7 +8,7 @@ namespace GameDemo
 {
     class Card
     {
-        Attribute buildCardAttribute;
+        Attribute buildCardAttribute = new Attribute();
         public Attribute BuildCardAttribute
         {
             get { return buildCardAttribute; }

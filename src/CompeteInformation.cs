@@ -1,7 +1,8 @@
 namespace GameDemo
 {
     /// <summary>
-    /// One entry per land, both arrays sized by landNum; bestBuyers starts with all entries null.
+    /// One entry per land, both arrays sized by landNum; each bestBuyers entry starts with no
+    /// buyer and no money cards.
     /// </summary>
     class CompeteInformation
     {
@@ -11,6 +12,8 @@ namespace GameDemo
         {
             supportMoneyCards = new int[landNum];
             bestBuyers = new BuyersInformation[landNum];
+            for (int i = 0; i < landNum; i++)
+                bestBuyers[i] = new BuyersInformation();
         }
     }
 }

@@ -18,7 +18,12 @@ namespace GameDemo
             {
                 bEnd = value;
                 if (!bEnd)
+                {
                     time = 0;
+                    endStatus = new bool[3];
+                    foreach (ArrayList list in showCardList)
+                        list.Clear();
+                }
             }
         }
         
@@ -92,7 +97,7 @@ namespace GameDemo
                     {
                         if (getCardList[i, j2] > 0)
                         {
-                            Card card = new Card(texture_card[i], CardType.ForestCard, 0);//第三个参数是cardID并没有赋值
+                            Card card = new Card(texture_card[j2], CardType.ForestCard, 0);//第三个参数是cardID并没有赋值
                             card.position = startPosition;
                             showCardList[i].Add(card);
                             getCardList[i, j2]--;
@@ -162,6 +167,7 @@ namespace GameDemo
                 for (int j = 0; j < 9; j++)
                 {
                     getCardList[i, j] = BitConverter.ToInt32(bytes, startIndex);
+                    ((Player)playerList[i]).CardNum[j] += getCardList[i, j];
                     startIndex += 4;
                 }
         }

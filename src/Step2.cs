@@ -25,7 +25,13 @@ namespace GameDemo
             {
                 bEnd = value;
                 if (!bEnd)
+                {
                     timing.StartTiming(30);
+                    // 倒计时结束时Update会清除点击响应，每次进入第二步时重新设置
+                    map.OnClick = new EventHandler(OnClickMap);
+                    foreach (MyButton button in cardButtonList)
+                        button.OnClick = new EventHandler(OnClickCard);
+                }
             }
         }
         private bool bEnd = true;

@@ -23,6 +23,10 @@ namespace GameDemo
             set
             {
                 bEnd = value;
+                // 新的第三步重新等待其他玩家的卡片标记
+                if (!bEnd)
+                    for (int i = 1; i < bRecvCardMark.Length; i++)
+                        bRecvCardMark[i] = false;
                 SendCardMark();
             }
         }
@@ -48,6 +52,7 @@ namespace GameDemo
             }
             else
             {
+                ExecuteAllCards();
                 bEnd = true;
             }
         }
@@ -214,6 +219,7 @@ namespace GameDemo
                     for (int j = 0; j < cardCnt; j++)
                     {
                         ActionCardMark mark = new ActionCardMark();
+                        mark.actionCardChoosen = new Card(GlobalInfo.texture_card[0], CardType.ForestCard, 0);
                         mark.SetBytes(data, nIndex);
                         nIndex += ActionCardMark.Length();
                         player.actionCardList.Add(mark);
@@ -225,6 +231,7 @@ namespace GameDemo
                     for (int j = 0; j < cardCnt; j++)
                     {
                         BuildCardMark mark = new BuildCardMark();
+                        mark.buildCardChoosen = new Card(GlobalInfo.texture_card[0], CardType.ForestCard, 0);
                         mark.SetBytes(data, nIndex);
                         nIndex += BuildCardMark.Length();
                         player.buildCardList.Add(mark);

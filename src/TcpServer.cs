@@ -20,6 +20,7 @@ namespace GameDemo
         public object clientlock;
         private object sendlock;
         private bool bclose;
+        private int cardMarkCount = 0;   //本回合已转发的第三步消息（类型4）数
        
 
         public static TcpServer getInstance()
@@ -234,6 +235,20 @@ namespace GameDemo
             }
         }
 
+        //向所有客户端发牌：类型5，然后每个玩家每种卡牌的数量（3*9个int32）
+        private void SendDistributeCardMessage()
+        {
+            byte[] buffer = new byte[1 + 3 * 9 * 4];
+            buffer[0] = 5;
+            for (int i = 0; i < 3 * 9; i++)
+                Array.Copy(ByteUtil.int32Tobytes(2), 0, buffer, 1 + i * 4, 4);
+
+            Hashtable cl = Hashtable.Synchronized(clientlist);
+            IDictionaryEnumerator enumerator1 = cl.GetEnumerator();
+            while (enumerator1.MoveNext())
+                SendMessge(buffer, (Socket)enumerator1.Value);
+        }
+
         public bool SendMessge(byte[] buffer, Socket socket)
         {
             try
@@ -303,6 +318,12 @@ namespace GameDemo
                                     recvSocket.Send(newbuffer);
                             }
                             catch (Exception) { }
+                        }
+                        //每个玩家的第三步消息都转发后，开始发牌
+                        if (length > 0 && buffer[0] == 4 && ++cardMarkCount == clientlist.Count)
+                        {
+                            cardMarkCount = 0;
+                            SendDistributeCardMessage();
                         }
                     }
                 }

@@ -13,6 +13,7 @@ namespace GameDemo.Tests
         /// </summary>
         internal static CTcpClient[] HostThreePlayers(out int[] ids)
         {
+            Game1.isLogined = false;
             TcpServer.instance = null;
             TcpServer.getInstance().run();
             CTcpClient[] clients = new CTcpClient[3];
@@ -25,7 +26,20 @@ namespace GameDemo.Tests
                 Assert.True(clients[i].ConnectToServer(CTcpClient.GetIP()));
                 ids[i] = GlobalInfo.player.id;
             }
+            WaitForReady();
             return clients;
+        }
+
+        /// <summary>
+        /// Waits for the ready message, which sets Game1.isLogined; the other clients' ready
+        /// messages come at the same moment.
+        /// </summary>
+        internal static void WaitForReady()
+        {
+            for (int i = 0; i < 50 && !Game1.isLogined; i++)
+                Thread.Sleep(100);
+            Assert.True(Game1.isLogined);
+            Thread.Sleep(300);
         }
 
         internal static void Close(CTcpClient[] clients)
@@ -50,16 +64,11 @@ namespace GameDemo.Tests
         [Fact]
         public void ThreeJoinedPlayersGetIdsTheReadyMessageAndThePlayerData()
         {
-            Game1.isLogined = false;
             int[] ids;
             CTcpClient[] clients = HostThreePlayers(out ids);
             try
             {
                 Assert.Equal(new int[] { 1, 2, 3 }, ids);
-                for (int i = 0; i < 50 && !Game1.isLogined; i++)
-                    Thread.Sleep(100);
-                Assert.True(Game1.isLogined);
-                Thread.Sleep(300);
 
                 foreach (CTcpClient client in clients)
                 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Reflection;
-using System.Threading;
 using GameDemo;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -97,9 +96,7 @@ namespace GameDemo.Tests
                 copy.mainGame = new MainGame(game);
                 copies[k] = copy;
             }
-            for (int i = 0; i < 50 && !Game1.isLogined; i++)
-                Thread.Sleep(100);
-            Thread.Sleep(300);
+            NetworkTests.WaitForReady();
             Run(Frame, () => Array.TrueForAll(copies, c => c.Get("gameFlow") != null));
         }
 
@@ -118,6 +115,14 @@ namespace GameDemo.Tests
                     copy.mainGame.Update(gameTime);
                 }
             }
+        }
+
+        /// <summary>
+        /// Runs every copy until all of them are in that phase.
+        /// </summary>
+        public void RunTo(GameFlow.GameFlowState state, GameTime gameTime)
+        {
+            Run(gameTime, () => Array.TrueForAll(copies, c => ((GameFlow)c.Get("gameFlow")).nStatus == state));
         }
 
         /// <summary>
