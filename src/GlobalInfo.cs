@@ -16,7 +16,6 @@ namespace GameDemo
         public const int nPlayer = 3;
         public const int buildCardNum = 3;
         public const int actionCardNum = 3;
-        public const int nDistrict = 30;
 
         public static ContentManager content;
         public static MyMouse mouse;
@@ -36,8 +35,8 @@ namespace GameDemo
         public static District[] districts;
 
         /// <summary>
-        /// Content comes first: MyMouse, MyButton, Map and OperatingBoard read it, and the
-        /// textures and players, in their field initialisers.
+        /// Content comes first: MyMouse, MyButton, Map and OperatingBoard read it in their field
+        /// initialisers. OperatingBoard also reads the card textures, so it comes last.
         /// </summary>
         public static void init(IServiceProvider serviceProvider)
         {
@@ -68,10 +67,10 @@ namespace GameDemo
             }
             player = (Player)playerList[0];
 
-            // Owner -1 marks a land that nobody owns yet.
+            // Step4 reads 30 lands; owner -1 marks a land that nobody owns yet.
             Texture2D texture_district = content.Load<Texture2D>("district");
-            districts = new District[nDistrict];
-            for (int i = 0; i < nDistrict; i++)
+            districts = new District[30];
+            for (int i = 0; i < districts.Length; i++)
                 districts[i] = new District(i, -1, texture_district, new Attribute());
 
             map = new Map(content.Load<Texture2D>("map"), Vector2.Zero);
