@@ -86,7 +86,7 @@ namespace GameDemo
         //定时向网段里的所有用户发送自己的ip地址，长度为四位的整形变量其值为1234
         public void udplisten()
         {
-            // GAMEDEMO_BROADCAST_ADDRESS names where the advertisement goes (127.0.0.1 on one machine).
+            //广播的目标地址由环境变量GAMEDEMO_BROADCAST_ADDRESS给出（在同一台机器上为127.0.0.1）
             string address = Environment.GetEnvironmentVariable("GAMEDEMO_BROADCAST_ADDRESS");
             IPEndPoint ip = new IPEndPoint(IPAddress.Parse(address ?? "203.0.113.255"), 1234);
             UdpClient uc = new UdpClient();
