@@ -97,7 +97,7 @@ namespace GameDemo
                     {
                         if (getCardList[i, j2] > 0)
                         {
-                            Card card = new Card(texture_card[j2], CardType.ForestCard, 0);//第三个参数是cardID并没有赋值
+                            Card card = new Card(texture_card[j2], (CardType)j2, 0);//第三个参数是cardID并没有赋值
                             card.position = startPosition;
                             showCardList[i].Add(card);
                             getCardList[i, j2]--;

@@ -12,9 +12,9 @@ namespace GameDemo
             foreach (CardType type in Enum.GetValues(typeof(CardType)))
             {
                 buffer[i] = (byte)type;
-                if (i < 3)
+                if (i / 2 < 3)
                     buffer[i + 1] = 4;
-                else if (i < 6)
+                else if (i / 2 < 6)
                     buffer[i + 1] = 2;
                 else
                     buffer[i + 1] = 4;

@@ -531,6 +531,8 @@ namespace GameDemo
 						received.SetBytes(rbuffer, nTail);
 						if (!IsValidTradeInfo(received)) break;
 						((TradeInfo)tradeInfoList[i]).SetBytes(rbuffer, nTail);
+						// An offer update withdraws that opponent's earlier confirmation.
+						tradeStatusList[i + GlobalInfo.nPlayer - 2] = TradeStatus.Ready;
 						break;
 					}
 				}

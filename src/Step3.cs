@@ -84,7 +84,8 @@ namespace GameDemo
         /// </summary>
         private void ExecuteBuildCard()
         {
-            foreach (BuildCardMark mark in myself.buildCardList)
+            foreach (Player player in playerList)
+            foreach (BuildCardMark mark in player.buildCardList)
             {
                 /* 建筑卡的标记，像地块中添加建筑物 */
                 ModifyDistrictData(mark.LandID, mark.buildCardChoosen);

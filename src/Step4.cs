@@ -119,7 +119,7 @@ namespace GameDemo
 
         private void isGameEnd()
         {
-            if (winerNum < 0)
+            if (winerNum >= 0)
                 return;
 
             //是否都成为土地的拥有者

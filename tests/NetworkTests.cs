@@ -78,9 +78,10 @@ namespace GameDemo.Tests
                     for (int i = 0; i < 3; i++)
                     {
                         Assert.Equal(i + 1, ByteUtil.bytesToint32(bytes, 1 + i * 26));
-                        // Card type 2 is dealt two, the others four; land 12 / id - 1.
-                        Assert.Equal(new byte[] { 2, 2 }, new byte[] { bytes[5 + i * 26 + 4], bytes[5 + i * 26 + 5] });
-                        Assert.Equal(4, bytes[5 + i * 26 + 17]);
+                        // Card types 3 to 5 are dealt two, the others four; land 12 / id - 1.
+                        byte[] hand = new byte[18];
+                        Array.Copy(bytes, 5 + i * 26, hand, 0, 18);
+                        Assert.Equal(new byte[] { 0, 4, 1, 4, 2, 4, 3, 2, 4, 2, 5, 2, 6, 4, 7, 4, 8, 4 }, hand);
                         Assert.Equal(12 / (i + 1) - 1, ByteUtil.bytesToint32(bytes, 23 + i * 26));
                     }
                 }

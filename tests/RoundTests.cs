@@ -10,7 +10,7 @@ namespace GameDemo.Tests
 {
     public class RoundTests
     {
-        static readonly int[] Dealt = { 4, 4, 2, 4, 4, 4, 4, 4, 4 };
+        internal static readonly int[] Dealt = { 4, 4, 4, 2, 2, 2, 4, 4, 4 };
 
         /// <summary>
         /// Picks the card button and clicks the map, as a player places a card in phase 2.
@@ -22,13 +22,14 @@ namespace GameDemo.Tests
         }
 
         /// <summary>
-        /// Phase 1 ends; a places a build card and b an action card, with a bid of two money
-        /// cards; then every copy reveals.
+        /// Phase 1 ends; a places a build card that adds one to the economy, and b an action
+        /// card, with a bid of two money cards; then every copy reveals.
         /// </summary>
         static void PlaceAndReveal(Table table)
         {
             table.RunTo(State.State_Step2, Table.EndOfCountdown);
             Place(table.copies[0], 0);
+            ((BuildCardMark)table.copies[0].player.buildCardList[0]).buildCardChoosen.BuildCardAttribute.Economy = 1;
             Place(table.copies[1], 3);
             ((ActionCardMark)table.copies[1].player.actionCardList[0]).moneycardNum = 2;
             table.RunTo(State.State_Step4, Table.EndOfCountdown);
@@ -57,7 +58,7 @@ namespace GameDemo.Tests
                 Place(a, 0);
                 Place(a, 3);
                 Assert.Equal(3, a.player.CardNum[0]);
-                Assert.Equal(3, a.player.CardNum[3]);
+                Assert.Equal(1, a.player.CardNum[3]);
                 Assert.Equal(CardType.ForestCard, ((BuildCardMark)a.player.buildCardList[0]).buildCardChoosen.cardType);
                 Assert.Equal(CardType.BuyLandCard, ((ActionCardMark)a.player.actionCardList[0]).actionCardChoosen.cardType);
             }
@@ -78,6 +79,8 @@ namespace GameDemo.Tests
                 Assert.Single(b.Other(a.player.id).buildCardList);
                 // b's bid of two money cards beats land 0's value of nothing.
                 Assert.Equal(b.player.id, GlobalInfo.districts[0].ownerID);
+                // The three copies share GlobalInfo.districts here, and each applies a's card.
+                Assert.Equal(3, GlobalInfo.districts[0].attribute.Economy);
             }
         }
 
@@ -95,6 +98,7 @@ namespace GameDemo.Tests
                     ArrayList textures = new ArrayList();
                     foreach (Card card in row)
                     {
+                        Assert.Equal((CardType)(row.IndexOf(card) / 2), card.cardType);
                         object texture = typeof(Card).GetField("texture", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(card);
                         if (!textures.Contains(texture)) textures.Add(texture);
                     }
@@ -131,6 +135,22 @@ namespace GameDemo.Tests
                 for (int j = 0; j < 9; j++)
                     Assert.Equal(Dealt[j] + 4 - (j == 1 ? 1 : 0), c.player.CardNum[j]);
                 Assert.Equal(18, ((ArrayList[])c.Get("gameFlow.step4.distributeCard.showCardList"))[0].Count);
+            }
+        }
+
+        [Fact]
+        public void GameEndsWhenEveryLandIsOwned()
+        {
+            using (Game1 game = new Game1())
+            {
+                game.RunOneFrame();
+                foreach (District district in GlobalInfo.districts)
+                    district.ownerID = 1;
+                ((Player)GlobalInfo.playerList[2]).ownLandNum = 30;
+                Step4 step4 = new Step4(null);
+                step4.Update(Table.Frame);
+                Assert.True(step4.AllEnd);
+                Assert.Equal("Opponent 2 win!", MenuTests.Field(step4, "winStringShow"));
             }
         }
 

@@ -42,18 +42,22 @@ namespace GameDemo.Tests
                     Assert.Equal(1, seen[9 + 3]);
                 }
 
-                b.Click("gameFlow.step1.buttonList", IndexOf(b, a.player.id) - 1);
+                // b matches, confirms and cancels; the cancel withdraws b's confirmation, so a's
+                // confirmation waits for b's next one.
+                for (int k = 0; k < 3; k++)
+                    b.Click("gameFlow.step1.buttonList", IndexOf(b, a.player.id) - 1);
                 table.Settle();
                 a.Click("gameFlow.step1.buttonList", IndexOf(a, b.player.id) - 1);
                 table.Settle();
                 a.Click("gameFlow.step1.buttonList", IndexOf(a, b.player.id) - 1);
                 table.Settle();
+                Assert.Equal(new int[] { 4, 4, 4, 2, 2, 2, 4, 4, 0 }, a.player.CardNum);
                 b.Click("gameFlow.step1.buttonList", IndexOf(b, a.player.id) - 1);
                 table.Settle();
 
-                Assert.Equal(new int[] { 3, 4, 2, 5, 4, 4, 4, 4, 0 }, a.player.CardNum);
-                Assert.Equal(new int[] { 5, 4, 2, 3, 4, 4, 4, 4, 4 }, b.player.CardNum);
-                Assert.Equal(new int[] { 4, 4, 2, 4, 4, 4, 4, 4, 4 }, c.player.CardNum);
+                Assert.Equal(new int[] { 3, 4, 4, 3, 2, 2, 4, 4, 0 }, a.player.CardNum);
+                Assert.Equal(new int[] { 5, 4, 4, 1, 2, 2, 4, 4, 4 }, b.player.CardNum);
+                Assert.Equal(RoundTests.Dealt, c.player.CardNum);
             }
         }
 
@@ -109,8 +113,8 @@ namespace GameDemo.Tests
                 a.Enter();
                 Send(a, c.player.id, (TradeInfo)((ArrayList)a.Get("gameFlow.step1.tradeInfoList"))[0]);
                 table.Settle();
-                Assert.Equal(new int[] { 4, 4, 2, 4, 4, 4, 4, 4, 4 }, b.player.CardNum);
-                Assert.Equal(new int[] { 4, 4, 2, 4, 4, 4, 4, 4, 4 }, a.player.CardNum);
+                Assert.Equal(RoundTests.Dealt, b.player.CardNum);
+                Assert.Equal(RoundTests.Dealt, a.player.CardNum);
             }
         }
     }
