@@ -203,7 +203,8 @@ namespace GameDemo
 			try
 			{
 				// Set before the attempt so the create and join buttons stop responding during
-				// setup; any exception restores both flags so the menu works again.
+				// setup; a failed connection or any exception restores both flags so the menu
+				// works again.
 				bcreated = true;
 				GlobalInfo.server = TcpServer.getInstance();
 				GlobalInfo.server.run();
@@ -211,6 +212,7 @@ namespace GameDemo
 				// The host also connects as a client to its own server, so hosting and joining
 				// share one message path.
 				bjoined = GlobalInfo.client.ConnectToServer(CTcpClient.GetIP());
+				bcreated = bjoined;
 
 			}
 			catch (Exception)

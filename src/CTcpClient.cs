@@ -34,14 +34,16 @@ namespace GameDemo
         {
             try
             {
-                UdpClient udpc = new UdpClient(1234);
-                IPEndPoint ip = new IPEndPoint(IPAddress.Any, 0);
-                byte[] ipbyte = udpc.Receive(ref ip);
-                Int32 num = ByteUtil.bytesToint32(ipbyte);
-                if (num == 1234)
-                    return ip.Address.ToString();
-                else
-                    return null;
+                using (UdpClient udpc = new UdpClient(1234))
+                {
+                    IPEndPoint ip = new IPEndPoint(IPAddress.Any, 0);
+                    byte[] ipbyte = udpc.Receive(ref ip);
+                    Int32 num = ByteUtil.bytesToint32(ipbyte);
+                    if (num == 1234)
+                        return ip.Address.ToString();
+                    else
+                        return null;
+                }
             }
             catch (Exception)
             {
@@ -109,9 +111,9 @@ namespace GameDemo
         {
             try
             {
-                byte[] lengthBuffer = new byte[4];
+                byte[] lengthBuffer = ReceivePayload(4);
 
-                if (client.Client.Receive(lengthBuffer) != 4)
+                if (lengthBuffer == null)
                     throw new ApplicationException("接收数据包长度有误");
 
                 int length = ByteUtil.bytesToint32(lengthBuffer);

@@ -104,6 +104,7 @@ namespace GameDemo
                         break;
                 }
             }
+            uc.Close();
         }
 
         public void CloseServer()
@@ -137,9 +138,10 @@ namespace GameDemo
                 {
                     if (listener.Pending())
                     {
+                        Socket connclient = null;
                         try
                         {
-                            Socket connclient = listener.AcceptSocket();
+                            connclient = listener.AcceptSocket();
                             byte[] connInfo = new byte[100];
                             int length = connclient.Receive(connInfo);
                             string name = ByteUtil.bytes2string(connInfo, 4, length);
@@ -170,6 +172,8 @@ namespace GameDemo
                         }
                         catch (Exception)
                         {
+                            if (connclient != null)
+                                connclient.Close();
                         }
                     }
                 }
@@ -327,8 +331,10 @@ namespace GameDemo
                         }
                     }
                 }
-                catch (Exception) { }
+                catch (Exception) { break; }
             }
+            //连接断开或出错后关闭该socket
+            sender.Close();
         }
 
         private static bool ReceiveExact(Socket socket, byte[] buffer)

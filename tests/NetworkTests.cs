@@ -109,7 +109,10 @@ namespace GameDemo.Tests
             server.run();
             try
             {
-                Assert.Equal("127.0.0.1", new CTcpClient().SearchServer());
+                // A second search finds it too: the first one has let go of the port.
+                CTcpClient client = new CTcpClient();
+                Assert.Equal("127.0.0.1", client.SearchServer());
+                Assert.Equal("127.0.0.1", client.SearchServer());
             }
             finally
             {
