@@ -26,7 +26,7 @@ namespace GameDemo
         }
         public static int GetDistrict(int id)
         {
-            return (int)(12 / id) - 1;
+            return 12 / id - 1;
         }
     }
 }

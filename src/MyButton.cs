@@ -114,7 +114,7 @@ namespace GameDemo
             this.press_texture = press_texture;
             texture = release_texture;
 
-            size = new Vector2((float)release_texture.Width, (float)release_texture.Height);
+            size = new Vector2(release_texture.Width, release_texture.Height);
         }
 
         public void Draw(GameTime gameTime, SpriteBatch spriteBatch)

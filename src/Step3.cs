@@ -147,7 +147,7 @@ namespace GameDemo
                 if (cinfo.bestBuyers[i].moneyCardNum > GlobalInfo.districts[i].moneyValue + cinfo.supportMoneyCards[i])
                 {
                     // 购买成功
-                    GlobalInfo.districts[i].ownerID = (int)cinfo.bestBuyers[i].BuyerID;
+                    GlobalInfo.districts[i].ownerID = cinfo.bestBuyers[i].BuyerID;
                 }
             }
         }
@@ -162,7 +162,7 @@ namespace GameDemo
             int nIndex = 0;
             data[nIndex] = 4;   // 消息类型
             nIndex++;
-            byte[] playerIDBytes = BitConverter.GetBytes((int)myself.id);
+            byte[] playerIDBytes = BitConverter.GetBytes(myself.id);
             for (int i = 0; i < playerIDBytes.Length; i++, nIndex++)
                 data[nIndex] = playerIDBytes[i];
 
