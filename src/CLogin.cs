@@ -245,12 +245,7 @@ namespace GameDemo
 		}
 		void drawHelpInfo(SpriteBatch spriteBatch)
 		{
-			string lastMsg;
-
-			lastMsg = "help!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!";
-
-			spriteBatch.DrawString(font, lastMsg, new Vector2(161, 161), Color.White);
-
+			spriteBatch.DrawString(font, "help!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!", new Vector2(161, 161), Color.White);
 		}
 		void exitButtonClick(object obj, EventArgs e)
 		{

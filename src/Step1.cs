@@ -79,8 +79,7 @@ namespace GameDemo
 			// half holds what each opponent has signalled back, read at index nButton + nPlayer -
 			// 2.
 			tradeStatusList = new ArrayList();
-			TradeStatus status = TradeStatus.Ready;
-			for (int i = 0; i < (GlobalInfo.nPlayer - 1) * 2; i++) tradeStatusList.Add(status);
+			for (int i = 0; i < (GlobalInfo.nPlayer - 1) * 2; i++) tradeStatusList.Add(TradeStatus.Ready);
 
 			InitCardList();
 			InitTradeInfoList();
@@ -223,9 +222,7 @@ namespace GameDemo
 			if (nButtton < nCardType)
 			{
 				if (trade.nGiveCardCnt >= 4) return;		
-				int tmp = 0;
-				tmp = player.CardNum[nButtton];				
-				if (tmp - trade.nCard[nButtton] <= 0) return;
+				if (player.CardNum[nButtton] - trade.nCard[nButtton] <= 0) return;
 				trade.nGiveCardCnt++;
 
 				trade.nCard[nButtton]++;

@@ -42,7 +42,6 @@ namespace GameDemo
 
         private BuildCardMark tempbuildCardMark;
         private ActionCardMark tempActionCardMark;
-        private Card tempCard;
 
         readonly MyMouse mouse = GlobalInfo.mouse;
         readonly Player myself = GlobalInfo.player;
@@ -170,16 +169,13 @@ namespace GameDemo
                     switch (nPressCardType)
                     {
                         case 0:
-                            tempCard = new Card(texture_card[0], CardType.ForestCard, 0);
-                            tempbuildCardMark.buildCardChoosen = tempCard;
+                            tempbuildCardMark.buildCardChoosen = new Card(texture_card[0], CardType.ForestCard, 0);
                             break;
                         case 1:
-                            tempCard = new Card(texture_card[1], CardType.ManufacturingCard, 1);
-                            tempbuildCardMark.buildCardChoosen = tempCard;
+                            tempbuildCardMark.buildCardChoosen = new Card(texture_card[1], CardType.ManufacturingCard, 1);
                             break;
                         case 2:
-                            tempCard = new Card(texture_card[2], CardType.PowerStationCard, 2);
-                            tempbuildCardMark.buildCardChoosen = tempCard;
+                            tempbuildCardMark.buildCardChoosen = new Card(texture_card[2], CardType.PowerStationCard, 2);
                             break;
                         default:
                             return;
@@ -196,16 +192,13 @@ namespace GameDemo
                     switch (nPressCardType)
                     {
                         case 3:
-                            tempCard = new Card(texture_card[3], CardType.BuyLandCard, 3);
-                            tempActionCardMark.actionCardChoosen = tempCard;
+                            tempActionCardMark.actionCardChoosen = new Card(texture_card[3], CardType.BuyLandCard, 3);
                             break;
                         case 4:
-                            tempCard = new Card(texture_card[4], CardType.SupportCard, 4);
-                            tempActionCardMark.actionCardChoosen = tempCard;
+                            tempActionCardMark.actionCardChoosen = new Card(texture_card[4], CardType.SupportCard, 4);
                             break;
                         case 5:
-                            tempCard = new Card(texture_card[5], CardType.ResourceTransferCard, 5);
-                            tempActionCardMark.actionCardChoosen = tempCard;
+                            tempActionCardMark.actionCardChoosen = new Card(texture_card[5], CardType.ResourceTransferCard, 5);
                             break;
                         default:
                             return;
