@@ -20,7 +20,7 @@ namespace GameDemo
                 if (!bEnd)
                 {
                     time = 0;
-                    endStatus = new bool[3];
+                    endStatus = new bool[GlobalInfo.nPlayer];
                     foreach (ArrayList list in showCardList)
                         list.Clear();
                 }
@@ -35,7 +35,7 @@ namespace GameDemo
 
         int [,] getCardList;//发放信息,原始发牌信息
 
-        bool[] endStatus = new bool[3];
+        bool[] endStatus = new bool[GlobalInfo.nPlayer];
 
         ArrayList[] showCardList;//发放信息的展示,展示版
         double time;
@@ -47,14 +47,14 @@ namespace GameDemo
         {
             this.gameFlow = gameFlow;
             bEnd = true;
-            showCardList = new ArrayList[3];
+            showCardList = new ArrayList[GlobalInfo.nPlayer];
 
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < GlobalInfo.nPlayer; i++)
             {
                 showCardList[i] = new ArrayList();
             }
 
-            getCardList = new int[3,9];
+            getCardList = new int[GlobalInfo.nPlayer,nCardType];
             InitDistributeCardNum();
 
             texture = GlobalInfo.content.Load<Texture2D>("InitCard");
@@ -74,7 +74,7 @@ namespace GameDemo
                 time = 0;
                 bool isEnd = true;
 
-                for(int i = 0;i<3;i++)
+                for(int i = 0;i<GlobalInfo.nPlayer;i++)
                 {
                     if (endStatus[i])
                         continue;
@@ -93,7 +93,7 @@ namespace GameDemo
                         ((Card)showCardList[i][num - 1]).position.Y = i * 120 + position.Y + 50;
                     }
                     int j2;
-                    for (j2 = 0; j2 < 9; j2++)
+                    for (j2 = 0; j2 < nCardType; j2++)
                     {
                         if (getCardList[i, j2] > 0)
                         {
@@ -105,7 +105,7 @@ namespace GameDemo
 
                         }
                     }
-                    if (j2 == 9)
+                    if (j2 == nCardType)
                         endStatus[i] = true;
                 }
 
@@ -114,7 +114,7 @@ namespace GameDemo
             }
             else
             {
-                for (int i = 0; i < 3; i++)
+                for (int i = 0; i < GlobalInfo.nPlayer; i++)
                 {
                     if (endStatus[i])
                         continue;
@@ -145,8 +145,8 @@ namespace GameDemo
                     card.Draw(gameTime, spriteBatch);
             }
 
-            for (int i = 0; i < 9; i++)
-                spriteBatch.Draw(texture_card[i], new Vector2(startPosition.X + (i -9)*5, startPosition.Y), new Rectangle(0, 0, texture_card[i].Width, texture_card[i].Height), Color.White, 0, new Vector2(0, 0), 1, SpriteEffects.None, 0);
+            for (int i = 0; i < nCardType; i++)
+                spriteBatch.Draw(texture_card[i], new Vector2(startPosition.X + (i -nCardType)*5, startPosition.Y), new Rectangle(0, 0, texture_card[i].Width, texture_card[i].Height), Color.White, 0, new Vector2(0, 0), 1, SpriteEffects.None, 0);
 
             for (int i = 0; i < playerList.Count; i++)
             {
@@ -156,15 +156,15 @@ namespace GameDemo
 
         void InitDistributeCardNum()//初始化每种卡牌的发放数量为2
         {
-            for(int i = 0; i<3;i++)
-                for (int j = 0; j < 9; j++)
+            for(int i = 0; i<GlobalInfo.nPlayer;i++)
+                for (int j = 0; j < nCardType; j++)
                     getCardList[i,j]=2;
         }
 
         public void SetRecvData(byte[] bytes,int startIndex)
         {
-            for (int i = 0; i < 3; i++)
-                for (int j = 0; j < 9; j++)
+            for (int i = 0; i < GlobalInfo.nPlayer; i++)
+                for (int j = 0; j < nCardType; j++)
                 {
                     getCardList[i, j] = BitConverter.ToInt32(bytes, startIndex);
                     ((Player)playerList[i]).CardNum[j] += getCardList[i, j];

@@ -61,7 +61,7 @@ namespace GameDemo
         private void RecvData()
         {
             byte[] bytes = GlobalInfo.client.ReceiveMessge();
-            if (bytes == null || bytes.Length < 1 + 3 * (4 + 18 + 4))
+            if (bytes == null || bytes.Length < 1 + GlobalInfo.nPlayer * (4 + 18 + 4))
                 return;
 
             int nIndex = 0;
@@ -72,7 +72,7 @@ namespace GameDemo
             nIndex++;
             int playerID;
             int nOtherPlayerIndex = 0;  //其他玩家的数据在gameInfo数组中的下标
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < GlobalInfo.nPlayer; i++)
             {
                 playerID = ByteUtil.bytesToint32(bytes, nIndex);
                 nIndex += 4;

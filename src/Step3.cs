@@ -40,7 +40,7 @@ namespace GameDemo
         {
             this.gameFlow = gameFlow;
             bEnd = true;
-            bRecvCardMark = new bool[3];
+            bRecvCardMark = new bool[GlobalInfo.nPlayer];
             bRecvCardMark[0] = true;    //自己的标记不需要接受
         }
 
@@ -206,7 +206,7 @@ namespace GameDemo
 
             int playerID = BitConverter.ToInt32(data, nIndex);
             nIndex += 4;
-            for (int i = 1; i < 3; i++)
+            for (int i = 1; i < GlobalInfo.nPlayer; i++)
             {
                 // {自己的信息不需要接受}
                 Player player = (Player)playerList[i];

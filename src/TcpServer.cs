@@ -165,7 +165,7 @@ namespace GameDemo
 
                                 lock (thdlock)
                                 {
-                                    if (clientlist.Count >= 3)
+                                    if (clientlist.Count >= GlobalInfo.nPlayer)
                                         created = true;
                                 }
                             }
@@ -212,7 +212,7 @@ namespace GameDemo
             byte[] buffer = new byte[79];//1+(4+18+4)*3
 
             buffer[0] = 1;
-            for (int i = 1; i < 4; i++)
+            for (int i = 1; i <= GlobalInfo.nPlayer; i++)
             {
                 byte[] cardbytes = InitGameData.GetCard(i);
                 Array.Copy(ByteUtil.int32Tobytes(i), 0, buffer, (i - 1) * 26 + 1, 4);
