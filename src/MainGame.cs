@@ -65,10 +65,10 @@ namespace GameDemo
                 return;
 
             int nIndex = 0;
-            if (bytes[nIndex] != 1) // [tag]消息类型：各个玩家的初始化信息
+            if (bytes[nIndex] != 1) // 消息类型：各个玩家的初始化信息
                 return;
 
-            //设置三个玩家的信息，根据服务器发送的来  [tag]：赋值玩家信息
+            //设置三个玩家的信息，根据服务器发送的来
             nIndex++;
             int playerID;
             int nOtherPlayerIndex = 0;  //其他玩家的数据在gameInfo数组中的下标
@@ -84,7 +84,7 @@ namespace GameDemo
                     player = (Player)GlobalInfo.playerList[++nOtherPlayerIndex];
                     player.id = playerID;
                 }
-                //卡片数量  [tag]：赋值卡牌数量
+                //卡片数量
                 for (int j = 0; j < 18; j += 2)
                 {
                     int cardType = bytes[nIndex + j];
@@ -93,7 +93,7 @@ namespace GameDemo
                 }
                 nIndex += 18;
 
-                //土地  [tag]：收到土地信息，并设置土地信息
+                //土地：收到土地信息，并设置土地信息
                 player.ownLandIdArray[0] = ByteUtil.bytesToint32(bytes, nIndex);
                 nIndex += 4;
             }
