@@ -16,7 +16,7 @@ namespace GameDemo
         }
 
         Animation animation;
-        AnimationPlayer spirite;
+        AnimationPlayer sprite;
         public int height;
         public int width;
         public Vector2 position;
@@ -45,7 +45,7 @@ namespace GameDemo
 
         public void Update(GameTime gameTime)
         {
-            spirite.PlayAnimation(animation);
+            sprite.PlayAnimation(animation);
         }
 
         public void setTexture(Texture2D texture)

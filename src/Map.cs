@@ -18,7 +18,7 @@ namespace GameDemo
         private Vector2 position;
         private int width, height;
         Animation animation;
-        AnimationPlayer spirite;
+        AnimationPlayer sprite;
         Rectangle backRec;
 
         public EventHandler OnClick
@@ -51,7 +51,7 @@ namespace GameDemo
         {
             // PlayAnimation returns early when the same animation is already set, so calling it
             // every frame keeps the current frame.
-            spirite.PlayAnimation(animation);
+            sprite.PlayAnimation(animation);
             if (IsInDistrict(mouse.Position))
             {
                 if (mouse.curLeftState == MyMouseState.LeftButtonPressed &&

@@ -205,56 +205,56 @@ namespace GameDemo
 
 		private void OnClickCard(object obj, EventArgs e)
 		{
-			int nButtton;
-			for (nButtton = 0; nButtton < cardList.Count; nButtton++)
+			int nButton;
+			for (nButton = 0; nButton < cardList.Count; nButton++)
 			{
-				if (cardList[nButtton] == obj)
+				if (cardList[nButton] == obj)
 				{
 					break;
 				}
 			}
-			if (nButtton == cardList.Count) return;
+			if (nButton == cardList.Count) return;
 
 			TradeInfo trade = (TradeInfo)tradeInfoList[0];
 			Player player = (Player)playerList[0];
 			// A give pick is refused once 4 cards are offered or when every owned card of that
 			// type is already offered, so the offer never exceeds CardNum.
-			if (nButtton < nCardType)
+			if (nButton < nCardType)
 			{
 				if (trade.nGiveCardCnt >= 4) return;		
-				if (player.CardNum[nButtton] - trade.nCard[nButtton] <= 0) return;
+				if (player.CardNum[nButton] - trade.nCard[nButton] <= 0) return;
 				trade.nGiveCardCnt++;
 
-				trade.nCard[nButtton]++;
+				trade.nCard[nButton]++;
 			}
-			else if (nButtton < nCardType * 2)		
+			else if (nButton < nCardType * 2)		
 			{
 				if (trade.nWantCardCnt >= 4) return;
 				trade.nWantCardCnt++;
-				trade.nCard[nButtton]++;
+				trade.nCard[nButton]++;
 			
 			}
-			else if (nButtton < nCardType * 2 + 4)		
+			else if (nButton < nCardType * 2 + 4)		
 			{
 				int tmp, i;
 				tmp = 0;
 				// Walks the give counts until their running sum passes the slot index, so slot k
 				// removes the (k+1)th offered card in type order. Example: counts {2,1,...} and
 				// slot 2 stop at i = 2, decrementing type 1.
-				for (i = 0; i < nCardType && tmp < nButtton - (nCardType * 2) + 1; i++)
+				for (i = 0; i < nCardType && tmp < nButton - (nCardType * 2) + 1; i++)
 					tmp += trade.nCard[i];
 				if (i == 0) return;
 				trade.nCard[i - 1]--;
 				trade.nGiveCardCnt--;
 
 			}
-			else if (nButtton < nCardType * 2 + 4 + 4)		
+			else if (nButton < nCardType * 2 + 4 + 4)		
 			{
 				int tmp, i;
 				tmp = 0;
-				// Same walk over the want half; nButtton - 21 equals slot index + 1 for want slots
+				// Same walk over the want half; nButton - 21 equals slot index + 1 for want slots
 				// 22..25.
-				for (i = nCardType; i < nCardType * 2 && tmp < nButtton - (nCardType * 2) - 3; i++)
+				for (i = nCardType; i < nCardType * 2 && tmp < nButton - (nCardType * 2) - 3; i++)
 					tmp += trade.nCard[i];
 				if (i == nCardType) return;
 				trade.nCard[i - 1]--;
@@ -487,13 +487,13 @@ namespace GameDemo
 			
 			body[0] = 3;
 			nTail++;
-			byte[] size = BitConverter.GetBytes(nType);
-			Array.Copy(size, 0, body, nTail, size.Length);
-			nTail += size.Length;
+			byte[] bytes = BitConverter.GetBytes(nType);
+			Array.Copy(bytes, 0, body, nTail, bytes.Length);
+			nTail += bytes.Length;
 
-			size = ((TradeInfo)tradeInfoList[0]).GetBytes();
-			Array.Copy(size, 0, body, nTail, size.Length);
-			nTail += size.Length;
+			bytes = ((TradeInfo)tradeInfoList[0]).GetBytes();
+			Array.Copy(bytes, 0, body, nTail, bytes.Length);
+			nTail += bytes.Length;
             
 			GlobalInfo.client.SendMessge(body);
 		}
